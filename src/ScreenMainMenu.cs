@@ -176,6 +176,8 @@ public class ScreenMainMenu : MonoBehaviour, IScreen
 
     private void ConfirmNewGame()
     { 
+        SaveManager.Instance.NewGame();
+        ButtonContinue();
     }
 
     public void ButtonOptions()

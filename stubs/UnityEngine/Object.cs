@@ -52,6 +52,7 @@ namespace UnityEngine
 		internal bool activeField = true, kept, prefab;
 		public int layer;
 		public Transform transform { get; private set; }
+		public GameObject gameObject { get { return this; } }
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
