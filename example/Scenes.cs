@@ -38,13 +38,14 @@ public static class Scenes
 				f.SetValue(manager, screen);
 				screen.gameObject.SetActive(f.FieldType.GetMethod("Start", BindingFlags.NonPublic | BindingFlags.Instance) != null);
 			}
-		Add<ScreenLoading>("Screen Loading", ui.transform);
-		Add<ScreenPopup>("Screen Popup", ui.transform);
+		Add<ScreenLoading>("Screen Loading", ui.transform).content.SetActive(false);
+		Add<ScreenPopup>("Screen Popup", ui.transform).content.SetActive(false);
 		Add<MusicFiles>("Music Files", ui.transform);
 		Add<SaveManager>("Save Manager", null);
 
 		var character = new GameObject("Character") { layer = (int)CharacterManager.PlayerLayer.CHARACTER };
 		character.AddComponent<Rigidbody2D>().gravityScale = 0;
+		character.AddComponent<BoxCollider2D>();
 		character.AddComponent<RaycastCharacterController>();
 		character.AddComponent<Health2D>();
 		Fill(character.AddComponent<CharacterManager>());
