@@ -203,6 +203,7 @@ public class BossIntestine : MonoBehaviour, InterfaceEnemy
     }
     void CompleteDie()
     {
+        SoundManager.PlaySFX(deathSound, false, 0f, float.MaxValue, float.MaxValue);
         DOTween.Pause("Fall");
         DOTween.Pause("Rotate");
         DOTween.Pause("MoveX");

@@ -128,6 +128,9 @@ public class BossNose : MonoBehaviour, InterfaceEnemy
             }
             else
             {
+                stunned = true;
+                CancelInvoke("StunOff");
+                Invoke("StunOff", stunTime);
                 boneAnimation.CrossFadeQueued("Walk");
             }
         }
@@ -179,6 +182,11 @@ public class BossNose : MonoBehaviour, InterfaceEnemy
             yield return new WaitForSeconds(UnityEngine.Random.Range(1.3f, 2.6f));
             StartCoroutine(Shoot());
         }
+    }
+
+    void StunOff()
+    {
+        stunned = false;
     }
 
 	/// <summary>

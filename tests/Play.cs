@@ -46,7 +46,8 @@ static class Play
 		GameObject rig = Engine.MakePrefab("Rig");
 		rig.AddComponent<SmoothMoves.BoneAnimation>();
 		Transform body = Child(Child(rig.transform, "Root"), "Body");
-		Child(body, "Damage Collider").gameObject.AddComponent<CustomEnemyCollider>();
+		// The enemies with a damage collider point it at themselves in Awake.
+		Child(body, "Damage Collider").gameObject.AddComponent<CustomEnemyCollider>().enemy = rig.transform;
 		Child(body, "Explosion Position");
 		Transform aura = Child(body, "Aura");
 		Child(aura, "Collider").gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
