@@ -1,7 +1,5 @@
 // Stand-in for NGUI's UIButton and EventDelegate: the click message runs the onClick handlers.
-using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 public class UIButton : MonoBehaviour
@@ -22,26 +20,13 @@ public class UIButton : MonoBehaviour
 
 public class EventDelegate
 {
-	public delegate void Callback();
-
 	MonoBehaviour target;
 	string methodName;
-	Callback callback;
-
-	public EventDelegate(Callback call) { callback = call; }
 
 	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
 
-	public void Execute()
-	{
-		if (callback != null) { callback(); return; }
-		const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			MethodInfo m = t.GetMethod(methodName, flags, null, Type.EmptyTypes, null);
-			if (m != null) { m.Invoke(target, null); return; }
-		}
-	}
+	// Calls the method by name on any visibility, as the engine calls a message.
+	public void Execute() { Engine.Call(target, methodName); }
 
 	public static void Execute(List<EventDelegate> list)
 	{

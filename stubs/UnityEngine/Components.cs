@@ -58,8 +58,6 @@ namespace UnityEngine
 	{
 		public GameObject gameObject { get; private set; }
 		public Collision2D(GameObject other) { gameObject = other; }
-		public Transform transform { get { return gameObject.transform; } }
-		public Collider2D collider { get { return gameObject.GetComponent<Collider2D>(); } }
 	}
 
 	public static class Physics
@@ -99,7 +97,6 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public Material sharedMaterial = new Material();
-		public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
 	}
 
 	public class SpriteRenderer : Renderer

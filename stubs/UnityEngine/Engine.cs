@@ -31,7 +31,7 @@ namespace UnityEngine
 		internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> keysNext = new HashSet<KeyCode>();
 		static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
-		internal static double time, unscaledTime, fixedAccumulator;
+		internal static double time, fixedAccumulator;
 		internal static float deltaTime;
 		internal static long frameCount, endOfFramePasses;
 		internal static int pendingLevel = -1, deferring;
@@ -55,7 +55,7 @@ namespace UnityEngine
 			pendingDestroy.Clear(); scenes.Clear(); keysDown.Clear(); keysNext.Clear();
 			OpenedUrls.Clear(); Errors.Clear(); PlayerPrefs.values.Clear();
 			QuitCalled = false;
-			time = unscaledTime = fixedAccumulator = 0;
+			time = fixedAccumulator = 0;
 			deltaTime = 0;
 			frameCount = endOfFramePasses = 0;
 			pendingLevel = -1;
@@ -63,7 +63,6 @@ namespace UnityEngine
 			Time.timeScale = 1;
 			Time.fixedDeltaTime = 0.02f;
 			Random.seed = DefaultSeed;
-			Application.loadedLevel = -1;
 			Application.loadedLevelName = "";
 			Resetting?.Invoke();
 		}
@@ -101,7 +100,6 @@ namespace UnityEngine
 			keysNext.Clear();
 			deltaTime = FrameTime * Time.timeScale;
 			time += deltaTime;
-			unscaledTime += FrameTime;
 			RunStarts();
 			fixedAccumulator += deltaTime;
 			while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6)
@@ -230,7 +228,6 @@ namespace UnityEngine
 			foreach (GameObject go in objects.ToArray())
 				if (go.transform.parent == null && !go.kept && !go.prefab) DestroyNow(go);
 			ProcessDestroys();
-			Application.loadedLevel = index;
 			Application.loadedLevelName = scenes[index].Key;
 			Build(scenes[index].Value);
 			foreach (MonoBehaviour mb in behaviours.ToArray())

@@ -8,19 +8,16 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float time { get { return (float)Engine.time; } }
-		public static float unscaledTime { get { return (float)Engine.unscaledTime; } }
 		public static float deltaTime { get { return Engine.deltaTime; } }
 		public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
 		public static float fixedDeltaTime = 0.02f;
 		public static float timeScale = 1;
-		public static int frameCount { get { return (int)Engine.frameCount; } }
 	}
 
 	public static class Random
 	{
 		internal static System.Random generator = new System.Random(Engine.DefaultSeed);
 		public static int seed { set { generator = new System.Random(value); } }
-		public static float value { get { return (float)generator.NextDouble(); } }
 
 		/// <summary>The upper bound is excluded.</summary>
 		public static int Range(int min, int max) { return max <= min ? min : min + generator.Next(max - min); }
@@ -37,7 +34,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message)
 		{
 			Engine.Errors.Add(message + "");
@@ -48,7 +44,6 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		public static int loadedLevel { get; internal set; } = -1;
 		public static string loadedLevelName { get; internal set; } = "";
 
 		/// <summary>Loads at the end of the frame.</summary>
@@ -74,10 +69,8 @@ namespace UnityEngine
 	public static class PlayerPrefs
 	{
 		internal static readonly Dictionary<string, object> values = new Dictionary<string, object>();
-		public static bool HasKey(string key) { return values.ContainsKey(key); }
 		public static int GetInt(string key, int defaultValue = 0) { return values.TryGetValue(key, out var v) ? (int)v : defaultValue; }
 		public static void SetInt(string key, int value) { values[key] = value; }
-		public static void DeleteAll() { values.Clear(); }
 		public static void Save() { }
 	}
 }
