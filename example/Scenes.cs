@@ -38,6 +38,18 @@ public static class Scenes
 				f.SetValue(manager, screen);
 				screen.gameObject.SetActive(f.FieldType.GetMethod("Start", BindingFlags.NonPublic | BindingFlags.Instance) != null);
 			}
+		ScreenAlmanac almanac = manager.screenAlmanac;
+		almanac.diseaseItems = new DiseaseItem[9];
+		for (int i = 0; i < 9; i++)
+		{
+			var item = new GameObject("Disease " + (i + 1));
+			item.transform.parent = almanac.diseasesList.transform;
+			UIButton button = Button(item.transform, almanac, "ButtonSelectDisease");
+			almanac.diseaseItems[i] = item.AddComponent<DiseaseItem>();
+			almanac.diseaseItems[i].index = i + 1;
+			almanac.diseaseItems[i].button = button;
+			Fill(almanac.diseaseItems[i]);
+		}
 		Add<ScreenLoading>("Screen Loading", ui.transform).content.SetActive(false);
 		Add<ScreenPopup>("Screen Popup", ui.transform).content.SetActive(false);
 		Add<MusicFiles>("Music Files", ui.transform);

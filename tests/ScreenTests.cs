@@ -339,22 +339,11 @@ public class ScreenTests
 		Assert.Empty(Engine.Errors);
 	}
 
-	// The almanac opened from options, with its nine disease items as the scene holds them.
-	static ScreenAlmanac Almanac(int stage, DiseaseItem[] items = null)
+	// The almanac opened from options.
+	static ScreenAlmanac Almanac(int stage)
 	{
 		Play.Boot();
 		ScreenAlmanac almanac = Screens.screenAlmanac;
-		Engine.Build(() =>
-		{
-			for (int i = 0; items != null && i < items.Length; i++)
-			{
-				DiseaseItem item = Scenes.Add<Transform>("Item", almanac.diseasesList.transform).gameObject.AddComponent<DiseaseItem>();
-				item.index = i + 1;
-				item.button = Scenes.Button(item, almanac, "ButtonSelectDisease");
-				items[i] = Scenes.Fill(item);
-			}
-		});
-		almanac.diseaseItems = items;
 		SaveManager.Instance.currentStage = stage;
 		Screens.Show(Screens.screenOptions);
 		Click(Screens.screenOptions, "ButtonAlmanac");
@@ -364,8 +353,8 @@ public class ScreenTests
 	[Fact]
 	public void AlmanacShowsDiscoveredDiseasesAndSearchPicksPageAndBackClosesListFirst()
 	{
-		var items = new DiseaseItem[9];
-		ScreenAlmanac almanac = Almanac(5, items);
+		ScreenAlmanac almanac = Almanac(5);
+		DiseaseItem[] items = almanac.diseaseItems;
 		Assert.True(Shown(almanac));
 		Assert.Equal("3/9", almanac.labelDiscoveredDiseases.text);
 		Assert.Equal("1/9", almanac.labelPage.text);
