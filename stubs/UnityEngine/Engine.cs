@@ -370,15 +370,13 @@ namespace UnityEngine
 			return go;
 		}
 
-		/// <summary>Copies what the engine serializes: public and [SerializeField] fields (all fields of the
-		/// stand-ins' own components).</summary>
+		/// <summary>Copies what the engine serializes: public and [SerializeField] fields; the rest start anew.</summary>
 		static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
 		{
 			if (from is Behaviour b) ((Behaviour)to).enabled = b.enabled;
-			bool standIn = from.GetType().Assembly == typeof(Engine).Assembly;
 			for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (standIn || (f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute))) || f.IsDefined(typeof(SerializeField)))
+					if ((f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute))) || f.IsDefined(typeof(SerializeField)))
 						f.SetValue(to, Remap(f.GetValue(from), map));
 		}
 
