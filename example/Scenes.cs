@@ -38,7 +38,10 @@ public static class Scenes
 				f.SetValue(manager, screen);
 				screen.gameObject.SetActive(f.FieldType.GetMethod("Start", BindingFlags.NonPublic | BindingFlags.Instance) != null);
 			}
+		// Held inactive in the scene file until shown: the boss bar and the almanac's pick-list.
+		manager.screenIngame.bossHealthBarObjects.SetActive(false);
 		ScreenAlmanac almanac = manager.screenAlmanac;
+		almanac.diseasesList.SetActive(false);
 		almanac.diseaseItems = new DiseaseItem[9];
 		for (int i = 0; i < 9; i++)
 		{

@@ -80,6 +80,7 @@ public class CharacterManager : MonoBehaviour
 		paused = false;
 		cachedRigidbody2D.velocity = Vector2.zero;
 		health2D.FillHealth();
+		gameObject.SetActive(false);
 	}
 
 	public void SetCharacter()

@@ -23,6 +23,7 @@ public class ScreenIngame : MonoBehaviour, IScreen
     public void Show()
     {
         gameObject.SetActive(true); 
+        content.SetActive(true);
 
         // ScreenManager.animating stays true for one second after the HUD appears, and pausing is
         // blocked while it holds.

@@ -42,6 +42,7 @@ public class ScreenMissionSelect : MonoBehaviour, IScreen
     {
         if (!ScreenManager.Instance.animating)
         {
+            ScreenManager.Instance.animating = true;
             stageToLoad = UIButton.current.name;
             ScreenLoading.Instance.Show();
             Invoke("LoadStage", 1);

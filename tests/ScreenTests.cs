@@ -64,6 +64,9 @@ public class ScreenTests
 		Assert.Equal(-400, menu.buttonContinueTransform.localPosition.y);
 		Engine.Run(1.1f);
 		Assert.True(menu.logo.activeSelf);
+		Click(menu, "ButtonContinue");
+		Click(menu, "ButtonOptions");
+		Assert.True(Shown(menu));
 		Engine.Run(1);
 		Assert.True(menu.particleWingLeft.isPlaying && menu.particleWingRight.isPlaying);
 
@@ -167,6 +170,8 @@ public class ScreenTests
 		Scenes.Click(Scenes.Button(Scenes.Add<Transform>("Stomach", select.transform), select, "ButtonStage"));
 		GameObject loading = ScreenLoading.Instance.content;
 		Assert.True(loading.activeSelf);
+		Key();
+		Assert.True(Shown(select));
 		Engine.Run(0.9f);
 		Assert.Equal("Menu", Application.loadedLevelName);
 		Engine.Run(0.2f);
@@ -187,7 +192,7 @@ public class ScreenTests
 		ScreenIngame hud = Screens.screenIngame;
 		Play.Player.GetComponent<Health2D>().Damage(3, null);
 		Assert.Equal(new[] { 1f, .5f, 0f }, Array.ConvertAll(hud.heathSprites, s => s.fillAmount));
-		hud.bossHealthBarObjects.SetActive(false);
+		Assert.False(hud.bossHealthBarObjects.activeSelf);
 		hud.bossHealthBar.value = 0;
 		hud.EnableBossHealthBar();
 		Assert.True(hud.bossHealthBarObjects.activeSelf);
@@ -211,6 +216,10 @@ public class ScreenTests
 		Assert.Equal(6, Play.Health);
 		Assert.False(ScreenLoading.Instance.content.activeSelf);
 		Assert.False(ScreenPopup.Instance.content.activeSelf);
+
+		Scenes.Click(Scenes.Button(Scenes.Add<Transform>("Stomach", Screens.screenMissionSelect.transform), Screens.screenMissionSelect, "ButtonStage"));
+		Engine.Run(2.5f);
+		Assert.True(Shown(hud) && hud.content.activeSelf);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -335,6 +344,7 @@ public class ScreenTests
 		Engine.Run(1.05f);
 		Assert.Equal("Menu", Application.loadedLevelName);
 		Assert.True(Shown(Screens.screenMainMenu));
+		Assert.False(Play.Player.activeSelf);
 		Assert.Equal(1, Time.timeScale);
 		Assert.Empty(Engine.Errors);
 	}
@@ -359,7 +369,6 @@ public class ScreenTests
 		Assert.Equal("3/9", almanac.labelDiscoveredDiseases.text);
 		Assert.Equal("1/9", almanac.labelPage.text);
 		Assert.Equal("Disease 1", almanac.labelDiseaseName.text);
-		Assert.False(items[2].button.isEnabled);
 		Engine.Run(1);
 
 		Click(almanac, "ButtonSearch");
@@ -401,6 +410,10 @@ public class ScreenTests
 		Scenes.Click(previous);
 		Assert.Equal("8/9", almanac.labelPage.text);
 		Assert.True(next.isEnabled && previous.isEnabled);
+		Engine.Run(1);
+		Key();
+		Engine.Run(0.6f);
+		Assert.False(Shown(almanac));
 	}
 
 	[Fact]

@@ -225,11 +225,14 @@ namespace UnityEngine
 		{
 			int index = pendingLevel;
 			pendingLevel = -1;
+			// The first scene, loaded at start-up, gets no OnLevelWasLoaded.
+			bool startUp = Application.loadedLevelName == "";
 			foreach (GameObject go in objects.ToArray())
 				if (go.transform.parent == null && !go.kept && !go.prefab) DestroyNow(go);
 			ProcessDestroys();
 			Application.loadedLevelName = scenes[index].Key;
 			Build(scenes[index].Value);
+			if (startUp) return;
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 				if (!mb.destroyed && mb.awoken && mb.gameObject.activeInHierarchy && !mb.gameObject.IsPrefab)
 					Call(mb, "OnLevelWasLoaded", index, true);
