@@ -141,7 +141,7 @@ public class BossHearth : MonoBehaviour,InterfaceEnemy {
 				// volley.
 				IList<int> rand = RandomPermutation(0,stormPositions.Length - 1);
 				print(rand.Count);
-				for(int i = 0; i < stormPositions.Length;i++){
+				for(int i = 0; i < stormPositions.Length && !isDead;i++){
 					print(rand[i]);
 					Transform projectileInstance = projectile.Spawn(stormPositions[rand[i]].GetPositionCustomX(UnityEngine.Random.Range(-1.0f,1.0f)),Quaternion.Euler(Vector3.zero));
 					projectileInstance.gameObject.SetActive(true);

@@ -34,8 +34,8 @@ public class BossLung : MonoBehaviour, InterfaceEnemy
     public Transform prefabMinion;
     public Transform launchPosition;
     /// <summary>
-    /// Static and never decremented here, so it counts across every instance and scene load unless
-    /// reset elsewhere; summoning stops at 5.
+    /// Static and never decremented here; it starts from zero when ActivateBoss starts the fight, and
+    /// summoning stops at 5.
     /// </summary>
     public static int qtyClones;
     public float launchPower = 10;
@@ -65,6 +65,7 @@ public class BossLung : MonoBehaviour, InterfaceEnemy
     {
         
         isDead = false;
+        qtyClones = 0;
 		ScreenManager.Instance.screenIngame.EnableBossHealthBar();
         boneAnimation.Play("Walk");
 

@@ -39,6 +39,9 @@ public class SalivaDrop : MonoBehaviour {
         {
             CancelInvoke("Begin");
             CancelInvoke("Fall");
+            falling = false;
+            rigidbody2D.gravityScale = 0f;
+            rigidbody2D.velocity = Vector2.zero;
         }
         started = true;
     }

@@ -116,6 +116,17 @@ public class BossTests
 	}
 
 	[Fact]
+	public void HearthKilledMidVolleyDropsNoMoreRocks()
+	{
+		BossHearth hearth = Hearth();
+		Engine.Run(3.6f);
+		Assert.Single(All("Projectile(Clone)"));
+		Defeat(hearth, 2, "boss-death-hearth");
+		Engine.Run(0.9f);
+		Assert.Empty(All("Projectile(Clone)"));
+	}
+
+	[Fact]
 	public void HearthLandingHurtsOnlyAPlayerOnTheGround02SecondsLater()
 	{
 		Hearth();
@@ -295,7 +306,7 @@ public class BossTests
 	}
 
 	[Fact]
-	public void LungSummonsStopAtFiveAndAMinionDeathFreesASlot()
+	public void LungSummonsStopAtFiveAMinionDeathFreesASlotAndARestartedFightCountsAnew()
 	{
 		Lung();
 		Engine.Run(21f);
@@ -308,6 +319,15 @@ public class BossTests
 		Assert.Equal(5, BossLung.qtyClones);
 		Engine.Run(6.5f);
 		Assert.Equal(5, All("Minion(Clone)").Count);
+
+		Play.Player.GetComponent<Health2D>().Damage(6, null);
+		Engine.Run(0.82f);
+		ScreenManager.Instance.screenMissionFail.ButtonRestart();
+		Engine.Run(1.05f);
+		Assert.Empty(All("Minion(Clone)"));
+		GameObject.Find("Boss").SendMessage("ActivateBoss");
+		Engine.Run(8.3f);
+		Assert.Equal(2, All("Minion(Clone)").Count);
 	}
 
 	[Fact]
@@ -411,7 +431,6 @@ public class BossTests
 
 	static BossLung Lung()
 	{
-		BossLung.qtyClones = 0;
 		return Boss<BossLung>("musicBoss7", b =>
 		{
 			b.HP = 2; b.dieAnimationTime = 1; b.minionsMinX = At(4); b.minionsMaxX = At(12);

@@ -214,6 +214,18 @@ public class LevelTests
 		Assert.Equal(1, Splashes);
 	}
 
+	[Fact]
+	public void SalivaDropSwitchedOffMidFallWaitsASecondWhenBackOn()
+	{
+		SalivaDrop d = Drop();
+		Engine.Run(1.2f);
+		Restart(d);
+		Engine.Run(0.9f);
+		Assert.Equal(5f, d.transform.position.y);
+		Engine.Run(0.2f);
+		Assert.Equal("Fall", d.GetComponentInChildren<BoneAnimation>().playingClip);
+	}
+
 	static Npc Meet(string method, Dialogue[] lines, params Dialogue[] others)
 	{
 		Npc n = null;
