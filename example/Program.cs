@@ -21,7 +21,7 @@ static class Program
 		Report("continue");
 
 		ScreenMissionSelect select = ScreenManager.Instance.screenMissionSelect;
-		Scenes.Click(Scenes.Button(Scenes.Add<Transform>("Eye", select.transform), select, "ButtonStage"));
+		Scenes.ClickStage("Eye");
 		Engine.Run(3);
 		Report("stage " + Application.loadedLevelName);
 

@@ -147,4 +147,11 @@ public static class Scenes
 
 	/// <summary>A click, as NGUI's camera sends it.</summary>
 	public static void Click(UIButton button) { button.gameObject.SendMessage("OnClick"); }
+
+	/// <summary>A click on mission select's button for that stage: the button's name is the scene's.</summary>
+	public static void ClickStage(string name)
+	{
+		ScreenMissionSelect select = ScreenManager.Instance.screenMissionSelect;
+		Click(Button(Add<Transform>(name, select.transform), select, "ButtonStage"));
+	}
 }

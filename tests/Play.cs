@@ -22,9 +22,8 @@ static class Play
 	{
 		Boot();
 		Engine.AddScene(name, build);
-		ScreenMissionSelect select = ScreenManager.Instance.screenMissionSelect;
-		ScreenManager.Instance.Show(select);
-		Scenes.Click(Scenes.Button(Scenes.Add<Transform>(name, select.transform), select, "ButtonStage"));
+		ScreenManager.Instance.Show(ScreenManager.Instance.screenMissionSelect);
+		Scenes.ClickStage(name);
 		Engine.Run(2.5f);
 	}
 

@@ -167,7 +167,7 @@ public class ScreenTests
 
 		Screens.Show(select);
 		Play.Player.SetActive(false);
-		Scenes.Click(Scenes.Button(Scenes.Add<Transform>("Stomach", select.transform), select, "ButtonStage"));
+		Scenes.ClickStage("Stomach");
 		GameObject loading = ScreenLoading.Instance.content;
 		Assert.True(loading.activeSelf);
 		Key();
@@ -217,7 +217,7 @@ public class ScreenTests
 		Assert.False(ScreenLoading.Instance.content.activeSelf);
 		Assert.False(ScreenPopup.Instance.content.activeSelf);
 
-		Scenes.Click(Scenes.Button(Scenes.Add<Transform>("Stomach", Screens.screenMissionSelect.transform), Screens.screenMissionSelect, "ButtonStage"));
+		Scenes.ClickStage("Stomach");
 		Engine.Run(2.5f);
 		Assert.True(Shown(hud) && hud.content.activeSelf);
 		Assert.Empty(Engine.Errors);
