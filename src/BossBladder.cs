@@ -107,7 +107,7 @@ public class BossBladder : MonoBehaviour,InterfaceEnemy {
 			CancelInvoke("StartWalk");
 
 			//GAMBIARRA
-			StopCoroutine("LerpMoveSpeed");
+			StopAllCoroutines();
 			moveSpeed = moveSpeedNormal;
 			stopLook = false;
 			waitingPlayerSwim = true;

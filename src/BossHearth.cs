@@ -163,12 +163,13 @@ public class BossHearth : MonoBehaviour,InterfaceEnemy {
 		particleImpact.Play();
 		CameraController.Instance.PlayShake(1.0f,8.0f,0.25f);
 		attacking = false;
-		// A grounded player takes damage 0.2s after impact, and a player in the air avoids it.
+		// A grounded player takes damage 0.2s after impact, unless the boss died, and a player in
+		// the air avoids it.
 		Invoke("CheckGrounded",0.2f);
 	}
 
 	void CheckGrounded(){
-		if(CharacterManager.Instance.controller.IsGrounded(CharacterManager.Instance.controller. groundedLookAhead)){
+		if(!isDead && CharacterManager.Instance.controller.IsGrounded(CharacterManager.Instance.controller. groundedLookAhead)){
 			CharacterManager.Instance.health2D.Damage(damage,cachedTransform,true);
 
 		}

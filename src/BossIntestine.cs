@@ -137,7 +137,7 @@ public class BossIntestine : MonoBehaviour, InterfaceEnemy
         if (!emerging)
         {
             SoundManager.PlaySFX(deathSound, false, 0f, float.MaxValue, float.MaxValue);
-            StopCoroutine(Emerge());
+            StopCoroutine("Emerge");
             DOTween.Pause("Fall");
             DOTween.Pause("Rotate");
             DOTween.Pause("MoveX");
@@ -167,7 +167,7 @@ public class BossIntestine : MonoBehaviour, InterfaceEnemy
     {
         CancelInvoke("PlayParticleFall");
         CancelInvoke("PlayParticleSplash");
-        StopCoroutine(Emerge());
+        StopCoroutine("Emerge");
         // Set here too so a later CheckDie call cannot run CompleteDie a second time.
         dieComplete = true;
         
@@ -213,6 +213,11 @@ public class BossIntestine : MonoBehaviour, InterfaceEnemy
             if (!bodyPartsCheckTeniaCollision[i].insideFloor)
             {
                 bodyPartsCollider[i].isTrigger = false;
+            }
+            else
+            {
+                bodyPartsRigidbody[i].velocity = Vector2.zero;
+                bodyPartsRigidbody[i].isKinematic = true;
             }
             
             bodyParts[i].layer = 0;
@@ -353,7 +358,7 @@ public class BossIntestine : MonoBehaviour, InterfaceEnemy
     {
         if (!isDead)
         {
-            StartCoroutine(Emerge());
+            StartCoroutine("Emerge");
         }
     }
 }

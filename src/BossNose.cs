@@ -202,8 +202,8 @@ public class BossNose : MonoBehaviour, InterfaceEnemy
 		float dist = dir.magnitude ;                               // get horizontal distance
 		dir.y = dist;                                              // set elevation to 45 degrees
 		dist += h;                                                 // correct for different heights
-		// If the target is far enough below that dist turns negative, the square root returns NaN.
-		float vel = Mathf.Sqrt(dist * Physics.gravity.magnitude);   // calculate velocity
+		// A target far enough below that dist turns negative gets no launch speed: the shot just drops.
+		float vel = Mathf.Sqrt(Mathf.Max(dist, 0) * Physics.gravity.magnitude);   // calculate velocity
 		return vel * dir.normalized;                               // returns Vector velocity
 	}
 }

@@ -46,6 +46,7 @@ public class EnemyBasicShooterHelmet : MonoBehaviour, InterfaceEnemy
         if (!isDead && started)
         {
             boneAnimation.Play("Idle");
+            hide = false;
 
             StartCoroutine("ShootAndHide");
         }

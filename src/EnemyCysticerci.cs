@@ -69,8 +69,9 @@ public class EnemyCysticerci : MonoBehaviour, InterfaceEnemy {
     currentHP = HP;
 
     // Sets the chase walk cycle to play at speedChase/speed, so for example speed 2 and speedChase
-    // 3 give 1.5x. A speed of zero divides by zero here.
-    boneAnimation["Walk-Angry"].speed = speedChase / speed;
+    // 3 give 1.5x. With no patrol speed the clip keeps its own speed.
+    if(speed > 0)
+      boneAnimation["Walk-Angry"].speed = speedChase / speed;
   }
 
   void FixedUpdate() {

@@ -53,7 +53,7 @@ public class EnemyCystitis : MonoBehaviour, InterfaceEnemy {
 
   private void OnEnable() {
     if(!isDead && started) {
-      StartCoroutine(Move());
+      StartCoroutine("Move");
     }
   }
 
@@ -114,7 +114,7 @@ public class EnemyCystitis : MonoBehaviour, InterfaceEnemy {
         cachedTransform.localScale = new Vector3(-1, 1, 1);
       }
     }
-    StartCoroutine(Move());
+    StartCoroutine("Move");
   }
 
   private void OnTriggerEnter2D(Collider2D other) {

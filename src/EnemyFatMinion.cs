@@ -45,7 +45,7 @@ public class EnemyFatMinion : MonoBehaviour, InterfaceEnemy {
 
   private void OnEnable() {
     if(!isDead && started) {
-      StartCoroutine(Move());
+      StartCoroutine("Move");
     }
   }
 
@@ -59,9 +59,8 @@ public class EnemyFatMinion : MonoBehaviour, InterfaceEnemy {
 	// Use this for initialization
 	void Awake () {
     cachedTransform = transform;
-    // Tween id built from the truncated spawn coordinates, used to kill only this minion's move
-    // tween. Two minions whose x+y truncate to the same sum share an id.
-    enemyId = (((int)cachedTransform.position.x+(int)cachedTransform.position.y)).ToString();
+    // Tween id built from the object's instance id, used to kill only this minion's move tween.
+    enemyId = gameObject.GetInstanceID().ToString();
     // The starting direction comes from the scene's x scale, expected to be 1 or -1.
     velocity = cachedTransform.localScale.x;
     Transform t = (Transform) Instantiate(animationPrefab, Vector3.zero, Quaternion.identity);
@@ -102,11 +101,11 @@ public class EnemyFatMinion : MonoBehaviour, InterfaceEnemy {
         cachedTransform.localScale = new Vector3(-1, 1, 1);
       }
     }
-    StartCoroutine(Move());
+    StartCoroutine("Move");
   }
 
   private void OnTriggerEnter2D(Collider2D other) {
-    if(other.gameObject.layer == 14) {
+    if(other.gameObject.layer == 14 && !isDead) {
       CharacterManager.Instance.health2D.Damage(damage, cachedTransform);
     }
   }
@@ -144,7 +143,7 @@ public class EnemyFatMinion : MonoBehaviour, InterfaceEnemy {
 
   /// <summary>
   /// Sound and cleanup happen in DoDie. This object's own colliders stay enabled, and the other
-  /// classes disable theirs.
+  /// classes disable theirs; a dead minion's contact does no damage.
   /// </summary>
   public void Kill() {
 
@@ -160,7 +159,7 @@ public class EnemyFatMinion : MonoBehaviour, InterfaceEnemy {
     if(moving) {
       DOTween.Kill("MoveFatMinion" + enemyId);
     }
-    StopCoroutine(Move());
+    StopCoroutine("Move");
     velocity = 0;
     damageCollider.SetActive(false);
     boneAnimation.CrossFade("Die");

@@ -52,9 +52,8 @@ public class GastricEruption : MonoBehaviour {
 	void Awake()
 	{
         cachedTransform = this.transform;
-		// The x position truncated to an int is the DOTween id, so two eruptions whose x truncates
-		// to the same int share an id and one Kill stops both.
-		id = (int)cachedTransform.position.x;
+		// The object's instance id is the DOTween id, so a Kill stops only this eruption's tweens.
+		id = gameObject.GetInstanceID();
 		cachedRigidbody2D = rigidbody2D;
 
 		// Unparented so the splash stays at the surface height instead of rising with the

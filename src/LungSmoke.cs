@@ -17,12 +17,15 @@ public class LungSmoke : MonoBehaviour {
 
     private void OnEnable() {
         if (this.started)
-            StartCoroutine(this.Smoke());
+            StartCoroutine("Smoke");
     }
 
     private void OnDisable() {
-        if (this.started)
-            StopCoroutine(this.Smoke());
+        if (this.started) {
+            StopCoroutine("Smoke");
+            this.particleSmoke.Stop();
+            this.smokeCollider.enabled = false;
+        }
         this.started = true;
     }
 
@@ -43,7 +46,7 @@ public class LungSmoke : MonoBehaviour {
         this.particleSmoke.Stop();
         this.smokeCollider.enabled = false;
         yield return new WaitForSeconds(2f);
-        this.StartCoroutine(this.Smoke());
+        this.StartCoroutine("Smoke");
     }
 
     /// <summary>

@@ -117,6 +117,8 @@ public class ScreenDialogue : MonoBehaviour, IScreen
         StopCoroutine("AddCharacters");
         // Clears any pending start from an earlier call so two typing runs can't overlap.
         CancelInvoke("NextDialogue");
+        // An earlier dialogue's pending auto close must not close this one.
+        CancelInvoke("CloseDialogue");
         addingCharacters = false;
         // Half a second of delay lets the slide-in from Show play before the text starts.
         Invoke("NextDialogue", 0.5f);
@@ -196,8 +198,8 @@ public class ScreenDialogue : MonoBehaviour, IScreen
 
             bool skipDelay = false;
             // A percent sign marks the next character to be shown literally and moves the index
-            // past it. A trailing percent sign would read past the end of the string.
-            if(currentChar == "%")
+            // past it. A trailing percent sign is shown as it is.
+            if(currentChar == "%" && i + 1 < text.Length)
             {
                 currentChar = text[i + 1].ToString();
                 skipDelay = true;
@@ -206,11 +208,12 @@ public class ScreenDialogue : MonoBehaviour, IScreen
 
             labelText.text += currentChar;
 
-            // Cleared at the last character so a tap during the final delay counts as a close or
-            // advance, not a skip.
+            // The last character ends the line at once, with no delay after it, so a tap then counts
+            // as a close or advance of the next line, not a skip.
             if(i == text.Length - 1)
             {
                 addingCharacters = false;
+                break;
             }
 
             yield return new WaitForSeconds(speed / speedMultiplier);

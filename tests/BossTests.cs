@@ -78,6 +78,16 @@ public class BossTests
 	}
 
 	[Fact]
+	public void NoseDropsItsShotOnAPlayerCloseBeneathIt()
+	{
+		BossNose nose = Nose();
+		Engine.Run(3.76f);
+		Play.Player.transform.position = nose.shotPosition.position + new Vector3(-0.5f, -5, 0);
+		Engine.Step();
+		Assert.Equal(Vector2.zero, GameObject.Find("Projectile(Clone)").GetComponent<Rigidbody2D>().velocity);
+	}
+
+	[Fact]
 	public void NoseHitStopsDrivingItsWalkFor015Seconds()
 	{
 		BossNose nose = Nose();
@@ -220,6 +230,17 @@ public class BossTests
 		Assert.Equal(-25, parts[0].position.y);
 		Engine.Run(3.6f);
 		Assert.True(parts[0].position.y > -10.01f);
+	}
+
+	[Fact]
+	public void IntestineKilledBeforeItRisesStaysDown()
+	{
+		Rigidbody2D[] parts = null;
+		BossIntestine boss = Boss<BossIntestine>("musicBoss5", b => parts = Tenia(b), 0);
+		Engine.Run(3.3f);
+		Defeat(boss, 2, "boss-death-intestine");
+		Engine.Run(1f);
+		Assert.True(parts[0].position.y < -10);
 	}
 
 	[Fact]

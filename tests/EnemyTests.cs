@@ -209,6 +209,17 @@ public class EnemyTests
 	}
 
 	[Fact]
+	public void HelmetSwitchedOffWhileHiddenTakesHitsWhenBackOn()
+	{
+		var e = Enemy<EnemyBasicShooterHelmet>(-3, b => { b.HP = 1; b.projectile = Scenes.Projectile().transform; });
+		Reenable(e);
+		Engine.Run(4.5f);
+		Reenable(e);
+		Play.Shoot(e);
+		Assert.True(Sounded("monster-death-1"));
+	}
+
+	[Fact]
 	public void HelmetHitFromTheFrontRicochetsAndTurnsItSoTheNextIsFromBehind()
 	{
 		var e = Enemy<EnemyBasicShooterHelmet>(3, b => { b.HP = 1; b.projectile = Scenes.Projectile().transform; });
@@ -442,6 +453,8 @@ public class EnemyTests
 		Assert.Equal(x, e.transform.position.x);
 		Play.Shoot(damageCollider);
 		Assert.True(Sounded("monster-death-1"));
+		Play.Touch(e);
+		Assert.Equal(6, Play.Health);
 		Engine.Run(0.6f);
 		Assert.True(e == null);
 		Assert.Empty(Engine.Errors);

@@ -147,6 +147,21 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void LungSmokeSwitchedOffStopsPuffingAndBackOnPuffsOnce()
+	{
+		LungSmoke s = null;
+		Play.Stage("Level", () => s = Play.Object<LungSmoke>("Smoke", new Vector3(1, 0, 0)));
+		Restart(s);
+		Engine.Run(1);
+		s.enabled = false;
+		Assert.False(s.smokeCollider.enabled || s.particleSmoke.isPlaying);
+		Engine.Run(4);
+		s.enabled = true;
+		Engine.Run(4.1f);
+		Assert.Equal(3, SoundManager.effects.FindAll(e => e.name == "smoke").Count);
+	}
+
+	[Fact]
 	public void PlatformRopeStretchesAndTurnsTowardThePlatform()
 	{
 		Play.Boot();
@@ -297,6 +312,18 @@ public class LevelTests
 		Press();
 		Assert.False(d.open);
 		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void DialogueShownWhileAnEarlierAutoCloseIsPendingStaysOpen()
+	{
+		Play.Stage("Level", () => { });
+		Panel.ShowDialogue(new List<Dialogue> { new Dialogue("Go", "doctor") }, autoClose: 1);
+		Engine.Run(0.6f);
+		Panel.ShowDialogue(new List<Dialogue> { new Dialogue("Wait", "doctor") });
+		Engine.Run(1.2f);
+		Assert.True(Panel.open);
+		Assert.Equal("Wait", Panel.labelText.text);
 	}
 
 	[Fact]
