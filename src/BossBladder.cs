@@ -212,9 +212,9 @@ public class BossBladder : MonoBehaviour,InterfaceEnemy {
 	}
 	
 	public void CheckTrigger(Collider2D other){
-		// Layer 14 is treated as the player's body for contact damage. This also runs on Stay, so
-		// damage repeats once invulnerability ends.
-		if(other.gameObject.layer == 14 && !CharacterManager.Instance.health2D.IsInvulnerable && !isDead){
+		// Only the player's body takes contact damage. This also runs on Stay, so damage repeats
+		// once invulnerability ends.
+		if(other.gameObject.layer == (int)CharacterManager.PlayerLayer.CHARACTER && !CharacterManager.Instance.health2D.IsInvulnerable && !isDead){
 			CharacterManager.Instance.health2D.Damage(damage,cachedTransform,true);
 			
 		}

@@ -92,7 +92,7 @@ public class BossIntestine : MonoBehaviour, InterfaceEnemy
     {
         // Stay fires every physics step while overlapping, so the invulnerability check is what
         // keeps one contact from draining health each frame.
-        if (other.gameObject.layer == 14 && !CharacterManager.Instance.health2D.IsInvulnerable && !isDead)
+        if (other.gameObject.layer == (int)CharacterManager.PlayerLayer.CHARACTER && !CharacterManager.Instance.health2D.IsInvulnerable && !isDead)
         {
             CharacterManager.Instance.health2D.Damage(damage, bossHead, true);    
         }

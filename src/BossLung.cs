@@ -113,7 +113,7 @@ public class BossLung : MonoBehaviour, InterfaceEnemy
 
     public void CheckTrigger(Collider2D other)
     {
-        if (other.gameObject.layer == 14 && !CharacterManager.Instance.health2D.IsInvulnerable && !isDead)
+        if (other.gameObject.layer == (int)CharacterManager.PlayerLayer.CHARACTER && !CharacterManager.Instance.health2D.IsInvulnerable && !isDead)
         {
             CharacterManager.Instance.health2D.Damage(damage, cachedTransform, true);
             // The laugh starts only when damage is actually dealt, so hits on an invulnerable

@@ -86,7 +86,7 @@ public class BossNose : MonoBehaviour, InterfaceEnemy
 
     public void CheckTrigger(Collider2D other)
     {
-        if (other.gameObject.layer == 14 && !CharacterManager.Instance.health2D.IsInvulnerable && !isDead)
+        if (other.gameObject.layer == (int)CharacterManager.PlayerLayer.CHARACTER && !CharacterManager.Instance.health2D.IsInvulnerable && !isDead)
         {
             CharacterManager.Instance.health2D.Damage(damage, cachedTransform, true);
         }

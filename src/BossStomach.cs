@@ -84,7 +84,7 @@ public class BossStomach : MonoBehaviour, InterfaceEnemy
 	public void CheckTrigger (Collider2D other)
 	{
 		// The isDead check keeps a dying boss from hurting the player during its death animation.
-		if (other.gameObject.layer == 14 && !CharacterManager.Instance.health2D.IsInvulnerable && !isDead) 
+		if (other.gameObject.layer == (int)CharacterManager.PlayerLayer.CHARACTER && !CharacterManager.Instance.health2D.IsInvulnerable && !isDead) 
 		{
 			CharacterManager.Instance.health2D.Damage (this.damage, this.cachedTransform, true);
 		}

@@ -88,7 +88,7 @@ public class EnemyBasic : MonoBehaviour, InterfaceEnemy
 	public void CheckTrigger (Collider2D other)
 	{
 		// No isDead check is needed because Kill disables every Collider2D on this object.
-		if (other.gameObject.layer == 14 && !CharacterManager.Instance.health2D.IsInvulnerable) 
+		if (other.gameObject.layer == (int)CharacterManager.PlayerLayer.CHARACTER && !CharacterManager.Instance.health2D.IsInvulnerable) 
 		{
 			// The enemy turns to walk away from the player; at equal X it keeps its current
 			// direction.

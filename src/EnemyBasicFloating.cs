@@ -91,7 +91,7 @@ public class EnemyBasicFloating : MonoBehaviour, InterfaceEnemy
 	public void CheckTrigger (Collider2D other)
 	{
 		// Kill disables all colliders, so a dead floater stops triggering without an isDead check.
-		if (other.gameObject.layer == 14 && !CharacterManager.Instance.health2D.IsInvulnerable) 
+		if (other.gameObject.layer == (int)CharacterManager.PlayerLayer.CHARACTER && !CharacterManager.Instance.health2D.IsInvulnerable) 
 		{
 			if (other.transform.position.x > this.cachedTransform.position.x) {
 				this.velocity = -1;

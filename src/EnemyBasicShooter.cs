@@ -152,9 +152,9 @@ public class EnemyBasicShooter : MonoBehaviour, InterfaceEnemy
 
 	void OnTriggerEnter2D(Collider2D other)
 	{
-		if (other.gameObject.layer == 14)
+		if (other.gameObject.layer == (int)CharacterManager.PlayerLayer.CHARACTER)
 		{
-            // Layer 14 is the only layer that takes contact damage. The Stay handler repeats the
+            // Only the player's body takes contact damage. The Stay handler repeats the
             // call every physics step while overlapping.
             CharacterManager.Instance.health2D.Damage(damage, cachedTransform, true);
 		}
@@ -162,7 +162,7 @@ public class EnemyBasicShooter : MonoBehaviour, InterfaceEnemy
 
 	void OnTriggerStay2D(Collider2D other)
 	{
-		if (other.gameObject.layer == 14)
+		if (other.gameObject.layer == (int)CharacterManager.PlayerLayer.CHARACTER)
 		{
             CharacterManager.Instance.health2D.Damage(damage, cachedTransform, true);
 			

@@ -78,7 +78,7 @@ public class EnemyBasicShooter3 : MonoBehaviour, InterfaceEnemy
 
 	void OnTriggerEnter2D(Collider2D other)
 	{
-		if (other.gameObject.layer == 14)
+		if (other.gameObject.layer == (int)CharacterManager.PlayerLayer.CHARACTER)
 		{
             CharacterManager.Instance.health2D.Damage(damage, cachedTransform, true);
 		}
@@ -86,7 +86,7 @@ public class EnemyBasicShooter3 : MonoBehaviour, InterfaceEnemy
 
 	void OnTriggerStay2D(Collider2D other)
 	{
-		if (other.gameObject.layer == 14)
+		if (other.gameObject.layer == (int)CharacterManager.PlayerLayer.CHARACTER)
 		{
             CharacterManager.Instance.health2D.Damage(damage, cachedTransform, true);
 		}

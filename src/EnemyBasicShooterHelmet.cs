@@ -83,7 +83,7 @@ public class EnemyBasicShooterHelmet : MonoBehaviour, InterfaceEnemy
 
 	void OnTriggerEnter2D(Collider2D other)
 	{
-		if (other.gameObject.layer == 14)
+		if (other.gameObject.layer == (int)CharacterManager.PlayerLayer.CHARACTER)
 		{
             CharacterManager.Instance.health2D.Damage(damage, cachedTransform, true);
 		}
@@ -91,7 +91,7 @@ public class EnemyBasicShooterHelmet : MonoBehaviour, InterfaceEnemy
 
 	void OnTriggerStay2D(Collider2D other)
 	{
-		if (other.gameObject.layer == 14)
+		if (other.gameObject.layer == (int)CharacterManager.PlayerLayer.CHARACTER)
 		{
             CharacterManager.Instance.health2D.Damage(damage, cachedTransform, true);
 		}

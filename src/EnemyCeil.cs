@@ -100,7 +100,7 @@ public class EnemyCeil : MonoBehaviour, InterfaceEnemy
 	
 	public void CheckTrigger(Collider2D other)
 	{
-		if(other.gameObject.layer == 14 && !CharacterManager.Instance.health2D.IsInvulnerable)//player layer
+		if(other.gameObject.layer == (int)CharacterManager.PlayerLayer.CHARACTER && !CharacterManager.Instance.health2D.IsInvulnerable)
 		{
 			if(other.transform.position.x > cachedTransform.position.x)
 			{

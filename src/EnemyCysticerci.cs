@@ -99,7 +99,7 @@ public class EnemyCysticerci : MonoBehaviour, InterfaceEnemy {
   }
 
   private void OnTriggerEnter2D(Collider2D other) {
-    if(other.gameObject.layer == 14) {
+    if(other.gameObject.layer == (int)CharacterManager.PlayerLayer.CHARACTER) {
       CharacterManager.Instance.health2D.Damage(damage, cachedTransform);
     }
   }
@@ -109,7 +109,7 @@ public class EnemyCysticerci : MonoBehaviour, InterfaceEnemy {
   /// repeated damage is left to Damage.
   /// </summary>
   private void OnTriggerStay2D(Collider2D other) {
-    if(other.gameObject.layer == 14) {
+    if(other.gameObject.layer == (int)CharacterManager.PlayerLayer.CHARACTER) {
       CharacterManager.Instance.health2D.Damage(damage, cachedTransform);
     }
   }

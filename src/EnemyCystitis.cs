@@ -118,13 +118,13 @@ public class EnemyCystitis : MonoBehaviour, InterfaceEnemy {
   }
 
   private void OnTriggerEnter2D(Collider2D other) {
-    if(other.gameObject.layer == 14) {
+    if(other.gameObject.layer == (int)CharacterManager.PlayerLayer.CHARACTER) {
       CharacterManager.Instance.health2D.Damage(damage, cachedTransform);
     }
   }
 
   private void OnTriggerStay2D(Collider2D other) {
-    if(other.gameObject.layer == 14) {
+    if(other.gameObject.layer == (int)CharacterManager.PlayerLayer.CHARACTER) {
       CharacterManager.Instance.health2D.Damage(damage, cachedTransform);
     }
   }

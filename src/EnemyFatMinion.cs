@@ -105,7 +105,7 @@ public class EnemyFatMinion : MonoBehaviour, InterfaceEnemy {
   }
 
   private void OnTriggerEnter2D(Collider2D other) {
-    if(other.gameObject.layer == 14 && !isDead) {
+    if(other.gameObject.layer == (int)CharacterManager.PlayerLayer.CHARACTER && !isDead) {
       CharacterManager.Instance.health2D.Damage(damage, cachedTransform);
     }
   }

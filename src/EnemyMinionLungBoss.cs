@@ -99,7 +99,7 @@ public class EnemyMinionLungBoss : MonoBehaviour, InterfaceEnemy
 	
 	public void CheckTrigger (Collider2D other)
 	{
-		if (other.gameObject.layer == 14 && !CharacterManager.Instance.health2D.IsInvulnerable) 
+		if (other.gameObject.layer == (int)CharacterManager.PlayerLayer.CHARACTER && !CharacterManager.Instance.health2D.IsInvulnerable) 
 		{
 			if (other.transform.position.x > this.cachedTransform.position.x) {
 				this.velocity = -1;

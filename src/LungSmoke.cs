@@ -54,7 +54,7 @@ public class LungSmoke : MonoBehaviour {
     /// contact lasts.
     /// </summary>
     void OnTriggerStay2D(Collider2D other){
-        if(other.gameObject.layer == 14){
+        if(other.gameObject.layer == (int)CharacterManager.PlayerLayer.CHARACTER){
             CharacterManager.Instance.health2D.Damage(1, transform, true);
         }
     }
