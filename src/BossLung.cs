@@ -199,8 +199,8 @@ public class BossLung : MonoBehaviour, InterfaceEnemy
             stopped = true;
             boneAnimation.CrossFade("Attack");	        
 			// Minions come from a pool of 10 made in Start.
-			Transform clo = prefabMinion.Spawn<Transform>(launchPosition.position, Quaternion.identity);
-			EnemyMinionLungBoss cloneInstance = clo.GetComponent<EnemyMinionLungBoss>();
+			Transform clone = prefabMinion.Spawn<Transform>(launchPosition.position, Quaternion.identity);
+			EnemyMinionLungBoss cloneInstance = clone.GetComponent<EnemyMinionLungBoss>();
 			cloneInstance.StartClone();
 			cloneInstance.minX = minionsMinX.position.x;
 			cloneInstance.maxX = minionsMaxX.position.x;

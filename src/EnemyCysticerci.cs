@@ -60,12 +60,12 @@ public class EnemyCysticerci : MonoBehaviour, InterfaceEnemy {
     cachedTransform = transform;
     // Each enemy gets its own copy of the animation prefab, parented to this object and offset by
     // position. A scale of -1 mirrors the art.
-    Transform t = (Transform) Instantiate(animationPrefab, Vector3.zero, Quaternion.identity);
-    t.parent = cachedTransform;
-    t.localPosition = position;
-    t.localScale = new Vector3(scale, 1, 1);
-    boneAnimation = t.GetComponent<BoneAnimation>();
-    t.gameObject.SetActive(true);
+    Transform animationInstance = (Transform) Instantiate(animationPrefab, Vector3.zero, Quaternion.identity);
+    animationInstance.parent = cachedTransform;
+    animationInstance.localPosition = position;
+    animationInstance.localScale = new Vector3(scale, 1, 1);
+    boneAnimation = animationInstance.GetComponent<BoneAnimation>();
+    animationInstance.gameObject.SetActive(true);
     currentHP = HP;
 
     // Sets the chase walk cycle to play at speedChase/speed, so for example speed 2 and speedChase

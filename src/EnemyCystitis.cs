@@ -72,12 +72,12 @@ public class EnemyCystitis : MonoBehaviour, InterfaceEnemy {
 	void Awake () {
     cachedRigidbody2D = rigidbody2D;
     cachedTransform = transform;
-    Transform t = (Transform) Instantiate(animationPrefab, Vector3.zero, Quaternion.identity);
-    t.parent = cachedTransform;
-    t.localPosition = position;
-    t.localScale = new Vector3(scale, 1, 1);
-    boneAnimation = t.GetComponent<BoneAnimation>();
-    t.gameObject.SetActive(true);
+    Transform animationInstance = (Transform) Instantiate(animationPrefab, Vector3.zero, Quaternion.identity);
+    animationInstance.parent = cachedTransform;
+    animationInstance.localPosition = position;
+    animationInstance.localScale = new Vector3(scale, 1, 1);
+    boneAnimation = animationInstance.GetComponent<BoneAnimation>();
+    animationInstance.gameObject.SetActive(true);
     currentHP = HP;
   }
 

@@ -63,10 +63,10 @@ public class EnemyFatMinion : MonoBehaviour, InterfaceEnemy {
     enemyId = gameObject.GetInstanceID().ToString();
     // The starting direction comes from the scene's x scale, expected to be 1 or -1.
     velocity = cachedTransform.localScale.x;
-    Transform t = (Transform) Instantiate(animationPrefab, Vector3.zero, Quaternion.identity);
-    t.parent = cachedTransform;
-    t.localPosition = position;
-    boneAnimation = t.GetComponent<BoneAnimation>();
+    Transform animationInstance = (Transform) Instantiate(animationPrefab, Vector3.zero, Quaternion.identity);
+    animationInstance.parent = cachedTransform;
+    animationInstance.localPosition = position;
+    boneAnimation = animationInstance.GetComponent<BoneAnimation>();
     // The damage collider lives on the Body bone of the animation rig. It is given this transform
     // as its enemy.
     damageCollider = boneAnimation.GetBoneTransform("Body").FindChild("Damage Collider").gameObject;

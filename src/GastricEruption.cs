@@ -63,10 +63,10 @@ public class GastricEruption : MonoBehaviour {
 
 		originalY = cachedTransform.position.y;
 
-		Transform temp = Instantiate(animationPrefab,Vector3.zero,Quaternion.identity) as Transform;
-		temp.parent = cachedTransform;
-		temp.localPosition = position;
-		this.boneAnimation = temp.GetComponent<BoneAnimation>();
+		Transform animationInstance = Instantiate(animationPrefab,Vector3.zero,Quaternion.identity) as Transform;
+		animationInstance.parent = cachedTransform;
+		animationInstance.localPosition = position;
+		this.boneAnimation = animationInstance.GetComponent<BoneAnimation>();
 
         startPosition = base.transform.position;
 	}

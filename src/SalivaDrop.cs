@@ -50,10 +50,10 @@ public class SalivaDrop : MonoBehaviour {
     {
         cachedTransform = this.transform;
 
-        Transform temp = Instantiate(animationPrefab, Vector3.zero, Quaternion.identity) as Transform;
-        temp.parent = cachedTransform;
-        temp.localPosition = position;
-        this.boneAnimation = temp.GetComponent<BoneAnimation>();
+        Transform animationInstance = Instantiate(animationPrefab, Vector3.zero, Quaternion.identity) as Transform;
+        animationInstance.parent = cachedTransform;
+        animationInstance.localPosition = position;
+        this.boneAnimation = animationInstance.GetComponent<BoneAnimation>();
 
         startPosition = base.transform.position;
     }

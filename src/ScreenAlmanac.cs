@@ -137,15 +137,15 @@ public class ScreenAlmanac : MonoBehaviour, IScreen {
     /// Pages run from 1 to 9, and the index is appended to localization keys, so page 3 reads
     /// "DiseaseName3".
     /// </summary>
-    void SetPage(int diseageIndex)
+    void SetPage(int diseaseIndex)
     {
-		currentPage = diseageIndex;
+		currentPage = diseaseIndex;
         labelPage.text = string.Format("{0}/9", currentPage);
-        labelDiseaseName.text = Localization.Get("DiseaseName" + diseageIndex);
-        labelDiseaseDescription.text = Localization.Get("DiseaseDescription" + diseageIndex);
-        labelCauses.text = Localization.Get("DiseaseCauses" + diseageIndex);
-        labelSymptoms.text = Localization.Get("DiseaseSymptoms" + diseageIndex);
-        labelTreatment.text = Localization.Get("DiseaseTreatment" + diseageIndex);
+        labelDiseaseName.text = Localization.Get("DiseaseName" + diseaseIndex);
+        labelDiseaseDescription.text = Localization.Get("DiseaseDescription" + diseaseIndex);
+        labelCauses.text = Localization.Get("DiseaseCauses" + diseaseIndex);
+        labelSymptoms.text = Localization.Get("DiseaseSymptoms" + diseaseIndex);
+        labelTreatment.text = Localization.Get("DiseaseTreatment" + diseaseIndex);
 
         // Disabling next at 9 and previous at 1 keeps paging inside 1..9.
         if (currentPage >= 9)
