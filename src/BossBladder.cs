@@ -239,7 +239,7 @@ public class BossBladder : MonoBehaviour,InterfaceEnemy {
 				Invoke("AnimationAfterHit",0.5f);
 
 			}
-			ScreenManager.Instance.screenIngame.bossHealthBar.value = (float)currentHP / (float)HP;
+			ScreenManager.Instance.screenIngame.bossHealthBar.value = (float)currentHP / HP;
 		}
 	}
 

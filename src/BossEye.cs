@@ -71,7 +71,7 @@ public class BossEye : MonoBehaviour,InterfaceEnemy {
 			boneAnimation.Play("Hit");
 			// The flash yoyos to the damage color and back, ending white at 0.5s.
 			boneAnimation.sharedMaterial.DOColor(GameManager.damageColor,0.25f).SetLoops(2, LoopType.Yoyo).ChangeEndValue(Color.white,true);
-			ScreenManager.Instance.screenIngame.bossHealthBar.value = (float)currentHP / (float)HP;
+			ScreenManager.Instance.screenIngame.bossHealthBar.value = (float)currentHP / HP;
 
 			if(currentHP <= 0){
 				Kill();

@@ -90,7 +90,7 @@ public class BossHearth : MonoBehaviour,InterfaceEnemy {
 			}
 			boneAnimation.sharedMaterial.DOColor(GameManager.damageColor,0.25f).SetLoops(2, LoopType.Yoyo).ChangeEndValue(Color.white,true);
 			
-			ScreenManager.Instance.screenIngame.bossHealthBar.value = (float)currentHP / (float)HP;
+			ScreenManager.Instance.screenIngame.bossHealthBar.value = (float)currentHP / HP;
 			if(currentHP <= 0){
 				Kill();				
 			}else{
@@ -176,10 +176,10 @@ public class BossHearth : MonoBehaviour,InterfaceEnemy {
 	}
 
 
-	public System.Collections.Generic.IList<int> RandomPermutation(int min, int max) {
+	public IList<int> RandomPermutation(int min, int max) {
 		// The keys are random ints. If two keys are ever equal, SortedList.Add throws.
 		System.Random rnd = new System.Random();
-		System.Collections.Generic.SortedList<int, int> sorted = new System.Collections.Generic.SortedList<int, int>();
+		SortedList<int, int> sorted = new SortedList<int, int>();
 		for (int i = min; i <= max; i++){
 			sorted.Add(rnd.Next(), i);
 		}

@@ -102,21 +102,19 @@ public class BossIntestine : MonoBehaviour, InterfaceEnemy
     {
         if (!isDead)
         {
-            int i;
-
             float pitch = UnityEngine.Random.Range(1f, 1.2f);
             SoundManager.PlaySFX(hitSound, false, 0f, float.MaxValue, pitch);
 
-            for (i = 0; i < sprites.Length; i++)
+            for (int i = 0; i < sprites.Length; i++)
             {
-                sprites[i].DOColor(GameManager.damageColor, 0.25f).SetLoops(2, LoopType.Yoyo).ChangeStartValue(Color.white); ;
+                sprites[i].DOColor(GameManager.damageColor, 0.25f).SetLoops(2, LoopType.Yoyo).ChangeStartValue(Color.white);
             }
 
             // Each hit removes exactly one point whatever the attacker's damage; an HP of 10 takes
             // ten hits.
             currentHP--;
 
-            ScreenManager.Instance.screenIngame.bossHealthBar.value = (float)currentHP / (float)HP;
+            ScreenManager.Instance.screenIngame.bossHealthBar.value = (float)currentHP / HP;
 
             if (currentHP <= 0)
             {
@@ -156,7 +154,7 @@ public class BossIntestine : MonoBehaviour, InterfaceEnemy
                     bodyPartsRigidbody[i].isKinematic = true;
                 }
                 // Moving body parts to layer 0 keeps them from hurting the player once dead.
-                bodyParts[i].gameObject.layer = 0;
+                bodyParts[i].layer = 0;
             }
 
             StartCoroutine(DoDie());

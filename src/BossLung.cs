@@ -133,7 +133,7 @@ public class BossLung : MonoBehaviour, InterfaceEnemy
 			boneAnimation.mRenderer.sharedMaterial.DOColor(GameManager.damageColor, 0.25f).SetLoops(2, DG.Tweening.LoopType.Yoyo).ChangeStartValue(Color.white);
             boneAnimation.CrossFade("Hit");
 
-            ScreenManager.Instance.screenIngame.bossHealthBar.value = (float)currentHP / (float)HP;
+            ScreenManager.Instance.screenIngame.bossHealthBar.value = (float)currentHP / HP;
 
             if (currentHP <= 0)
             {

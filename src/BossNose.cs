@@ -119,7 +119,7 @@ public class BossNose : MonoBehaviour, InterfaceEnemy
                 boneAnimation.CrossFade("Hit");
             }
 
-            ScreenManager.Instance.screenIngame.bossHealthBar.value = (float)currentHP / (float)HP;
+            ScreenManager.Instance.screenIngame.bossHealthBar.value = (float)currentHP / HP;
 
             if (currentHP <= 0)
             {
@@ -174,7 +174,6 @@ public class BossNose : MonoBehaviour, InterfaceEnemy
                 Transform projectileInstance = projectile.Spawn<Transform>(shotPosition.position, Quaternion.Euler(Vector3.zero));
                 projectileInstance.gameObject.SetActive(true);
                 projectileInstance.GetComponent<EnemyProjectile2D>().damage = damage;
-                Vector2 dir = CharacterManager.Instance.cachedTransform.position - shotPosition.position;
                 projectileInstance.GetComponent<Rigidbody2D>().velocity = BallisticVel();
                 attacking = false;
             }

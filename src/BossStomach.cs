@@ -116,7 +116,7 @@ public class BossStomach : MonoBehaviour, InterfaceEnemy
 				
 
 				// Health bar shows remaining fraction, e.g. HP 20 after 5 hits gives 15/20 = 0.75.
-				ScreenManager.Instance.screenIngame.bossHealthBar.value = (float)currentHP / (float) HP;
+				ScreenManager.Instance.screenIngame.bossHealthBar.value = (float)currentHP / HP;
 				
 				if(currentHP <= 0)
 				{
