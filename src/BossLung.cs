@@ -130,7 +130,7 @@ public class BossLung : MonoBehaviour, InterfaceEnemy
             SoundManager.PlaySFX(hitSound, false, 0f, float.MaxValue, pitch);
 
             currentHP--;
-			boneAnimation.mRenderer.sharedMaterial.DOColor(GameManager.damageColor, 0.25f).SetLoops(2, DG.Tweening.LoopType.Yoyo).ChangeStartValue(Color.white);
+			boneAnimation.mRenderer.sharedMaterial.DOColor(GameManager.damageColor, 0.25f).SetLoops(2, LoopType.Yoyo).ChangeStartValue(Color.white);
             boneAnimation.CrossFade("Hit");
 
             ScreenManager.Instance.screenIngame.bossHealthBar.value = (float)currentHP / HP;

@@ -112,7 +112,7 @@ public class BossNose : MonoBehaviour, InterfaceEnemy
 
             currentHP--;
 
-            boneAnimation.mRenderer.sharedMaterial.DOColor(GameManager.damageColor, 0.25f).SetLoops(2, DG.Tweening.LoopType.Yoyo).ChangeStartValue(Color.white);
+            boneAnimation.mRenderer.sharedMaterial.DOColor(GameManager.damageColor, 0.25f).SetLoops(2, LoopType.Yoyo).ChangeStartValue(Color.white);
             // The Hit animation is skipped during an attack so the shot wind-up is not cut short.
             if (!attacking)
             {
