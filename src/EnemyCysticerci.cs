@@ -114,7 +114,7 @@ public class EnemyCysticerci : MonoBehaviour, InterfaceEnemy {
     }
   }
 
-  #region EnemyInterface implementation
+  #region InterfaceEnemy implementation
 
   public void CheckTrigger(Collider2D other) {
 

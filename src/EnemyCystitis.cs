@@ -129,7 +129,7 @@ public class EnemyCystitis : MonoBehaviour, InterfaceEnemy {
     }
   }
 
-  #region EnemyInterface implementation
+  #region InterfaceEnemy implementation
 
   public void CheckTrigger(Collider2D other) {
 

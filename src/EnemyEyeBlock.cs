@@ -22,7 +22,7 @@ public class EnemyEyeBlock : MonoBehaviour, InterfaceEnemy {
     currentHP = HP;
   }
 
-  #region EnemyInterface implementation
+  #region InterfaceEnemy implementation
 
   /// <summary>
   /// Each call removes one HP. The flash tweens the sprite colour from white to damageColor and

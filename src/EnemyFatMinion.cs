@@ -110,7 +110,7 @@ public class EnemyFatMinion : MonoBehaviour, InterfaceEnemy {
     }
   }
 
-  #region EnemyInterface implementation
+  #region InterfaceEnemy implementation
 
   public void CheckTrigger(Collider2D other) {
 
